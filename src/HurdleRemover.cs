@@ -17,6 +17,8 @@ public class HurdleRemover : MonoBehaviour {
 		} else {
 			if (_col.gameObject.name.Contains ("Hurdle")) {
 				HurdleController.Instance.OnCollisionWithRemover (_col.gameObject);
+			} else if (HurdleController.Instance.Grounds.Contains (_col.gameObject)) {
+				HurdleController.Instance.OnCollisionWithRemoverGround (_col.gameObject);
 			}
 		}
 
