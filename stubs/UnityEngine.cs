@@ -238,8 +238,9 @@ namespace UnityEngine
 
         public static void Frame()
         {
-            foreach (var b in Behaviours().Where(b => !b.started)) { b.started = true; b.SendMessage("Start"); }
-            foreach (var b in Behaviours()) if (b && b.gameObject.activeInHierarchy) b.SendMessage("Update");
+            var behaviours = Behaviours();
+            foreach (var b in behaviours.Where(b => !b.started)) { b.started = true; b.SendMessage("Start"); }
+            foreach (var b in behaviours) if (b && b.gameObject.activeInHierarchy) b.SendMessage("Update");
             MonoBehaviour.RunInvokes();
             Application.onBeforeRender?.Invoke();
             Contacts();
