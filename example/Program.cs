@@ -12,6 +12,7 @@ public static class Scenes
     {
         var size = (args.FirstOrDefault() ?? "1080x1920").Split('x');
         Start(int.Parse(size[0]), int.Parse(size[1]));
+        Engine.Frame();
         for (string line; (line = Console.ReadLine()?.Trim()) != null; Print())
         {
             if (float.TryParse(line, out var seconds)) Play(seconds);

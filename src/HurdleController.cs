@@ -79,7 +79,7 @@ public class HurdleController : MonoBehaviour {
 
 	void Update () {
 		if (mCanMove) {
-			transform.position = new Vector2 (transform.position.x - mSpeed,transform.position.y);
+			transform.position = new Vector2 (transform.position.x - mSpeed * Time.deltaTime * 60,transform.position.y);
 		}
 	}
 
