@@ -6,7 +6,6 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 
-// One test a job of shared/design.md through the example's scenes, then the rules they rest on.
 public class GameTests
 {
     readonly StringWriter log = new();
