@@ -59,8 +59,8 @@ public class HurdleController : MonoBehaviour {
 			int _anyPat = Random.Range (0, 4);
 
 			for (int j = 0; j < patterns [_anyPat].Length; j++) {
-				Hurdles [i].transform.GetChild (0).transform.GetChild (0).GetChild (j).GetComponent<SpriteRenderer> ().sprite = boards [patterns [_anyPat] [j]];
-				Hurdles [i].transform.GetChild (1).transform.GetChild (0).GetChild (j).GetComponent<SpriteRenderer> ().sprite = boards [patterns [_anyPat] [j]];
+				Hurdles [i].transform.GetChild (0).GetChild (0).GetChild (j).GetComponent<SpriteRenderer> ().sprite = boards [patterns [_anyPat] [j]];
+				Hurdles [i].transform.GetChild (1).GetChild (0).GetChild (j).GetComponent<SpriteRenderer> ().sprite = boards [patterns [_anyPat] [j]];
 			}
 		}
 
@@ -89,9 +89,9 @@ public class HurdleController : MonoBehaviour {
 
 		// Stop any running open/close or drift tweens first; otherwise they keep moving the gate
 		// after it is repositioned ahead.
-		go.transform.transform.DOKill ();
-		go.transform.GetChild (0).transform.DOKill ();
-		go.transform.GetChild (1).transform.DOKill ();
+		go.transform.DOKill ();
+		go.transform.GetChild (0).DOKill ();
+		go.transform.GetChild (1).DOKill ();
 		Hurdles.Remove (go);
 		GameObject lastHurdle = Hurdles [Hurdles.Count - 1];
 
@@ -109,8 +109,8 @@ public class HurdleController : MonoBehaviour {
 		}
 		// Reset both halves to their resting offsets, since an open/close tween may have left them
 		// part way.
-		go.transform.GetChild (0).transform.localPosition = new Vector2 (0,3.5f);
-		go.transform.GetChild (1).transform.localPosition = new Vector2 (0,-3.5f);
+		go.transform.GetChild (0).localPosition = new Vector2 (0,3.5f);
+		go.transform.GetChild (1).localPosition = new Vector2 (0,-3.5f);
 
 		// Reuse the gate 3.84 units past the current last gate so spacing stays even.
 		go.transform.position = new Vector2 (lastHurdle.transform.position.x + 3.84f,mNextHurdleY);
@@ -124,8 +124,8 @@ public class HurdleController : MonoBehaviour {
 		int _anyPat = Random.Range (0, 4);
 
 		for (int j = 0; j < patterns [_anyPat].Length; j++) {
-			go.transform.GetChild (0).transform.GetChild (0).GetChild (j).GetComponent<SpriteRenderer> ().sprite = boards [patterns [_anyPat] [j]];
-			go.transform.GetChild (1).transform.GetChild (0).GetChild (j).GetComponent<SpriteRenderer> ().sprite = boards [patterns [_anyPat] [j]];
+			go.transform.GetChild (0).GetChild (0).GetChild (j).GetComponent<SpriteRenderer> ().sprite = boards [patterns [_anyPat] [j]];
+			go.transform.GetChild (1).GetChild (0).GetChild (j).GetComponent<SpriteRenderer> ().sprite = boards [patterns [_anyPat] [j]];
 		}
 
 		// Values 0-3 pick open/close (score above 5), 4-7 pick vertical drift (score above 20);
@@ -136,12 +136,12 @@ public class HurdleController : MonoBehaviour {
 
 			// Example: resting top at 3.5 gives ypos 3.8 and a first target of 3.3; the bottom
 			// half mirrors this with negated values.
-			float ypos = go.transform.GetChild (0).transform.localPosition.y + 0.3f;
+			float ypos = go.transform.GetChild (0).localPosition.y + 0.3f;
 			float offset = 0.5f;
-			go.transform.GetChild (0).transform.DOLocalMoveY (ypos - offset, tweenSpeed1).SetEase (Ease.Linear).OnComplete (() => {
+			go.transform.GetChild (0).DOLocalMoveY (ypos - offset, tweenSpeed1).SetEase (Ease.Linear).OnComplete (() => {
 				OnCompleteBothUpDown(go,ypos ,ypos - offset);
 			});
-			go.transform.GetChild (1).transform.DOLocalMoveY (-ypos + (offset), tweenSpeed1).SetEase (Ease.Linear);
+			go.transform.GetChild (1).DOLocalMoveY (-ypos + (offset), tweenSpeed1).SetEase (Ease.Linear);
 
 
 		} else if (rand >= 4 && rand < 8 && PlayerController.Instance.GetCurrentScore () > 20) {
@@ -181,10 +181,10 @@ public class HurdleController : MonoBehaviour {
 	/// </summary>
 	void OnCompleteBothUpDown (GameObject go , float y1 , float y2) 
 	{
-		go.transform.GetChild (0).transform.DOLocalMoveY (y1, tweenSpeed1).SetEase (Ease.Linear).OnComplete (() => {
+		go.transform.GetChild (0).DOLocalMoveY (y1, tweenSpeed1).SetEase (Ease.Linear).OnComplete (() => {
 			OnCompleteBothUpDown(go,y2,y1);
 		});
-		go.transform.GetChild (1).transform.DOLocalMoveY (-y1, tweenSpeed1).SetEase (Ease.Linear);
+		go.transform.GetChild (1).DOLocalMoveY (-y1, tweenSpeed1).SetEase (Ease.Linear);
 	}
 
 	void OnTweenComplete (GameObject go) 
@@ -256,8 +256,8 @@ public class HurdleController : MonoBehaviour {
 			int _anyPat = Random.Range (0, 4);
 				
 			for (int j = 0; j < patterns [_anyPat].Length; j++) {
-				_hurdle.transform.GetChild (0).transform.GetChild (0).GetChild (j).GetComponent<SpriteRenderer> ().sprite = boards [patterns [_anyPat] [j]];
-				_hurdle.transform.GetChild (1).transform.GetChild (0).GetChild (j).GetComponent<SpriteRenderer> ().sprite = boards [patterns [_anyPat] [j]];
+				_hurdle.transform.GetChild (0).GetChild (0).GetChild (j).GetComponent<SpriteRenderer> ().sprite = boards [patterns [_anyPat] [j]];
+				_hurdle.transform.GetChild (1).GetChild (0).GetChild (j).GetComponent<SpriteRenderer> ().sprite = boards [patterns [_anyPat] [j]];
 			}
 		}
 	}
