@@ -21,7 +21,7 @@ public class HurdleController : MonoBehaviour {
 
 	private Transform UpDown;
 	private float tweenSpeed = 4;
-	private float tweenSpeed1 = 1.5f;
+	private float upDownTweenSpeed = 1.5f;
 	private int nextContinuePat;
 	private int curContinuePat;
 
@@ -138,10 +138,10 @@ public class HurdleController : MonoBehaviour {
 			// half mirrors this with negated values.
 			float ypos = go.transform.GetChild (0).localPosition.y + 0.3f;
 			float offset = 0.5f;
-			go.transform.GetChild (0).DOLocalMoveY (ypos - offset, tweenSpeed1).SetEase (Ease.Linear).OnComplete (() => {
+			go.transform.GetChild (0).DOLocalMoveY (ypos - offset, upDownTweenSpeed).SetEase (Ease.Linear).OnComplete (() => {
 				OnCompleteBothUpDown(go,ypos ,ypos - offset);
 			});
-			go.transform.GetChild (1).DOLocalMoveY (-ypos + (offset), tweenSpeed1).SetEase (Ease.Linear);
+			go.transform.GetChild (1).DOLocalMoveY (-ypos + (offset), upDownTweenSpeed).SetEase (Ease.Linear);
 
 
 		} else if (rand >= 4 && rand < 8 && PlayerController.Instance.GetCurrentScore () > 20) {
@@ -181,10 +181,10 @@ public class HurdleController : MonoBehaviour {
 	/// </summary>
 	void OnCompleteBothUpDown (GameObject go , float y1 , float y2) 
 	{
-		go.transform.GetChild (0).DOLocalMoveY (y1, tweenSpeed1).SetEase (Ease.Linear).OnComplete (() => {
+		go.transform.GetChild (0).DOLocalMoveY (y1, upDownTweenSpeed).SetEase (Ease.Linear).OnComplete (() => {
 			OnCompleteBothUpDown(go,y2,y1);
 		});
-		go.transform.GetChild (1).DOLocalMoveY (-y1, tweenSpeed1).SetEase (Ease.Linear);
+		go.transform.GetChild (1).DOLocalMoveY (-y1, upDownTweenSpeed).SetEase (Ease.Linear);
 	}
 
 	void OnTweenComplete (GameObject go) 
@@ -198,9 +198,9 @@ public class HurdleController : MonoBehaviour {
 	public void OnCollisionWithRemoverGround (GameObject go) {
 
 		Grounds.Remove (go);
-		GameObject lastHurdle = Grounds [Grounds.Count - 1];
+		GameObject lastGround = Grounds [Grounds.Count - 1];
 		// Ground pieces are laid 10.24 units apart, placed after the current last piece.
-		go.transform.position = new Vector2 (lastHurdle.transform.position.x + 10.24f,go.transform.position.y);
+		go.transform.position = new Vector2 (lastGround.transform.position.x + 10.24f,go.transform.position.y);
 		Grounds.Add (go);
 	}
 
