@@ -216,13 +216,13 @@ public class MainMenu : MonoBehaviour
         if (bCanClickSetting)
         {
             bCanClickSetting = false;
-            int index = SettingsBtnObject.transform.childCount;
+            int count = SettingsBtnObject.transform.childCount;
             if (!b_isSettingOpen)
             {
                 if (_patchSet) { _patchSet.SetActive(true); }
 
                 // Children 0 and 1 are skipped. Each child from index 2 on needs a ButtonTween.
-                for (int i = 2; i < index; i++)
+                for (int i = 2; i < count; i++)
                 {
                     SettingsBtnObject.transform.GetChild(i).gameObject.SetActive(true);
                     SettingsBtnObject.transform.GetChild(i).GetComponent<ButtonTween>().MoveForward();
@@ -233,7 +233,7 @@ public class MainMenu : MonoBehaviour
             {
                 if (_patchSet) { _patchSet.SetActive(false); }
 
-                for (int i = 2; i < index; i++)
+                for (int i = 2; i < count; i++)
                 {
                     // The child is activated even when closing, so its backward tween can run.
                     SettingsBtnObject.transform.GetChild(i).gameObject.SetActive(true);
@@ -256,8 +256,8 @@ public class MainMenu : MonoBehaviour
         if (SettingsBtnObject && bCanClickSetting)
         {
             if (_patchSet) { _patchSet.SetActive(false); }
-            int index = SettingsBtnObject.transform.childCount;
-            for (int i = 2; i < index; i++)
+            int count = SettingsBtnObject.transform.childCount;
+            for (int i = 2; i < count; i++)
             {
                 SettingsBtnObject.transform.GetChild(i).gameObject.SetActive(true);
                 SettingsBtnObject.transform.GetChild(i).GetComponent<ButtonTween>().MoveBackward();
